@@ -26,9 +26,9 @@ namespace WebApplication1.Models
 
         public Wpisy()
         {
-            // Runs a blocking HTTP load on every construction; if it fails, the list stays empty
-            // and no error is raised.
-            czytajWpisyZUsługiRest();
+            // Runs a blocking HTTP load on every construction; if it fails, an error is raised.
+            if (!czytajWpisyZUsługiRest())
+                throw new HttpException(502, "Nie udało się wczytać wpisów z usługi REST.");
         }
 
         private bool czytajWpisyZUsługiRest()
@@ -68,6 +68,8 @@ namespace WebApplication1.Models
                                 ));
                         }
                     }
+                    else
+                        return false;
                 }
             }
             catch (Exception) { return false; }
@@ -80,11 +82,14 @@ namespace WebApplication1.Models
         /// <param name="wpis">Nowy wpis</param>
         public void Dodaj(Wpis wpis)
         {
-            // Added locally before posting, so a failed post still leaves the entry in this list.
+            // Added locally before posting; taken out again when the service refuses it.
             wpisy.Add(wpis);
 
-            if(ZapiszDoPlikuPoKażdejZmianie)
-                wyślijWpisDoUsługiRest(wpis);
+            if(ZapiszDoPlikuPoKażdejZmianie && !wyślijWpisDoUsługiRest(wpis))
+            {
+                wpisy.Remove(wpis);
+                throw new HttpException(502, "Usługa REST nie zapisała wpisu.");
+            }
         }
 
         private bool wyślijWpisDoUsługiRest(Wpis wpis)
@@ -93,7 +98,7 @@ namespace WebApplication1.Models
             {
                 client.BaseAddress = new Uri(url);
 
-                // Network errors here throw out of Dodaj, unlike the read path.
+                // Network errors here throw out of Dodaj.
                 HttpResponseMessage response = client.PostAsJsonAsync("api/wpisy/dodaj", wpis).Result;
 
                 return response.IsSuccessStatusCode;
