@@ -20,7 +20,7 @@ namespace WebApplication1.Models
         /// other copy sees these additions.
         /// </summary>
         private List<Wpis> wpisy = new List<Wpis>();
-        public bool ZapiszDoPlikuPoKażdejZmianie = true;
+        public bool ZapiszWUsłudzeRestPoKażdejZmianie = true;
         private const string url = @"http://localhost:5591/";
         private const string nazwaPlikuLog = @"d:\QuariLix\log.txt";
 
@@ -85,7 +85,7 @@ namespace WebApplication1.Models
             // Added locally before posting; taken out again when the service refuses it.
             wpisy.Add(wpis);
 
-            if(ZapiszDoPlikuPoKażdejZmianie && !wyślijWpisDoUsługiRest(wpis))
+            if(ZapiszWUsłudzeRestPoKażdejZmianie && !wyślijWpisDoUsługiRest(wpis))
             {
                 wpisy.Remove(wpis);
                 throw new HttpException(502, "Usługa REST nie zapisała wpisu.");
