@@ -49,8 +49,7 @@ namespace WebApplication1.Models
 
                         // Every child of the root is read as one entry, and each must have all
                         // four elements in the data contract namespace, or the whole load fails.
-                        XDocument xmlTemp = XDocument.Load(new StringReader(wynik));
-                        List<XElement> xWpisy = xmlTemp.Root.Elements().ToList();
+                        List<XElement> xWpisy = XDocument.Load(new StringReader(wynik)).Root.Elements().ToList();
 
 
                         // Cleared only after the response parsed, so a failed request leaves the
